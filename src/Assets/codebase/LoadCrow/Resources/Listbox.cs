@@ -307,6 +307,7 @@ public class Listbox
     {
         words.Clear();
         alphas.Clear();
+        alphaList = new WordAlphaListCondensed();
         loaded = false;
     }
 }

@@ -1,0 +1,56 @@
+using UnityEngine;
+using TMPro;
+
+public class WordJudge : App
+{
+    public const string LETTERS = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+
+    private GUIObject judge;
+    private TMP_InputField wordsInput;
+
+    public override void StartupCall()
+    {
+        base.StartupCall();
+        judge.texts[0].SetText("");
+    }
+
+    /// <summary>
+    /// Judges the words typed, split at anything that is not a letter, together.
+    /// </summary>
+    public void Judge()
+    {
+        string[] words = Utility.StripSeparator(wordsInput.text.ToUpper(), LETTERS, ',').Split(',');
+        judge.texts[0].SetText(string.Join(" ", words).Trim() + (wordCrow.CheckWord(words) ? " : valid" : " : not valid"));
+    }
+
+    public override void ButtonClicked(string str)
+    {
+        switch (str)
+        {
+            case "Judge":
+                Judge();
+                break;
+            case "Back":
+                ShutdownCall();
+                break;
+        }
+    }
+
+    public override void AssignObjects()
+    {
+        for (int i = 0; i < objects.Count; i++)
+        {
+            GUIObject obj = objects[i];
+            if (obj.name == "Judge")
+            {
+                judge = obj;
+                wordsInput = judge.rects[1].GetComponent<TMP_InputField>();
+                for (int j = 0; j < judge.buttons.Length; j++)
+                {
+                    string name = judge.buttons[j].name;
+                    judge.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
+                }
+            }
+        }
+    }
+}
