@@ -736,61 +736,6 @@ public class WordCrow : MonoBehaviour
 									break;
 							}
 							break;
-						case SearchFilterCommand.Seen:
-						case SearchFilterCommand.Right:
-						case SearchFilterCommand.Wrong:
-						case SearchFilterCommand.Score:
-							if(!filter.not)
-							{
-								switch(filter.opcode)
-								{
-									case SearchFilterOperator.LessEqual:
-										break;
-									case SearchFilterOperator.Less:
-										break;
-									case SearchFilterOperator.MoreEqual:
-										for(int le = 0; le < group.validLengths.Count; le++)
-										{
-											if(group.validLengths[le] < filter.firstNumber)
-											{
-												group.validLengths.RemoveAt(le);
-												le--;
-											}
-										}
-										break;
-									case SearchFilterOperator.More:
-										for(int le = 0; le < group.validLengths.Count; le++)
-										{
-											if(group.validLengths[le] <= filter.firstNumber)
-											{
-												group.validLengths.RemoveAt(le);
-												le--;
-											}
-										}
-										break;
-									case SearchFilterOperator.Equal:
-										for(int le = 0; le < group.validLengths.Count; le++)
-										{
-											if(group.validLengths[le] < filter.firstNumber)
-											{
-												group.validLengths.RemoveAt(le);
-												le--;
-											}
-										}
-										break;
-									case SearchFilterOperator.Range:
-										for(int le = 0; le < group.validLengths.Count; le++)
-										{
-											if(group.validLengths[le] < filter.firstNumber)
-											{
-												group.validLengths.RemoveAt(le);
-												le--;
-											}
-										}
-										break;
-								}
-							}
-							break;
 						case SearchFilterCommand.Contains:
 							int maxLength = filter.input.Length;
 							if(!filter.not)
