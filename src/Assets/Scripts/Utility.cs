@@ -166,11 +166,11 @@ public class Utility: MonoBehaviour {
 			
 			if (c == '*') {
 				if (!lastAsterik) {
-					filter.patternMatch.Add("*");
 					// add the previous comparison to the list if it exists
 					if (match.Length > 0) {
 						filter.patternMatch.Add(match);
 					}
+					filter.patternMatch.Add("*");
 					lastAsterik = true;
 					lastQuestion = false;
 
