@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 /// <summary>
@@ -65,8 +64,7 @@ public class QuizTests : SceneTest
     [Fact]
     public void ListboxQuickQuizzesThatListboxAfterViewingAnother()
     {
-        Directory.CreateDirectory(data + "/Listboxes");
-        File.WriteAllLines(data + "/Listboxes/small.txt", new string[] { "1_1_1_1_1_1_1_False", "72", "1", "DOG", "DGO_1" });
+        WriteListbox("small", "DOG", "DGO_1");
         Start();
         LoadEnglish();
         SaveShownAs("all");

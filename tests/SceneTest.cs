@@ -61,6 +61,13 @@ public abstract class SceneTest : IDisposable
         Wait();
     }
 
+    /// <summary>A listbox file with the default stats and ranks, its lines a word and its alphagram each.</summary>
+    protected void WriteListbox(string name, params string[] lines)
+    {
+        Directory.CreateDirectory(data + "/Listboxes");
+        File.WriteAllLines(data + "/Listboxes/" + name + ".txt", new string[] { "1_1_1_1_1_1_1_False", "72", (lines.Length / 2).ToString() }.Concat(lines));
+    }
+
     public void Dispose()
     {
         foreach (string dir in new string[] { data, data + "-cache" })

@@ -17,7 +17,7 @@ public class WordCrowTests : SceneTest
         Assert.True(File.Exists(data + "-cache/Databases/English/words.txt"));
         Assert.True(crow.dbManager.gameObject.activeSelf);
         Assert.False(crow.listboxManager.gameObject.activeSelf);
-        Assert.Equal("English", Shown("Name"));
+        Assert.Equal("English", Shown("Database"));
         Assert.Equal("Not loaded", Shown("State"));
     }
 

@@ -27,7 +27,7 @@ public static class Scene
         crow.dbManager = App<DBManager>("DBManager", crow.layerApp);
         Transform h = crow.dbManager.horizontalResizer;
         GUIObject dbList = Scroll("DBList", h);
-        Bar("DBBar", dbList.rects[1], "Name", "State");
+        Bar("DBBar", dbList.rects[1], "Database", "State");
         Panel("WordList", crow.dbManager, null, new string[] { "Title", "Words" });
         Panel("DBButtons", crow.dbManager, null, new string[0], "Listboxes", "Menu", "SaveActive", "Resume");
 
@@ -48,7 +48,7 @@ public static class Scene
         Panel("Header", crow.listboxManager, null, new string[] { "Title" });
         GUIObject listboxParent = Gui("ListboxParent", h);
         GUIObject listboxView = Scroll("ListboxView", listboxParent.transform);
-        Bar("ListboxBar", listboxView.rects[1], "Name", "Time");
+        Bar("ListboxBar", listboxView.rects[1], "Listbox", "Time");
         GUIObject buttonParent = Gui("ButtonParent", listboxParent.transform);
         RectTransform selection = Rect("Selection", buttonParent.transform, 400, 40);
         RectTransform saving = Rect("Saving", buttonParent.transform, 400, 40);
