@@ -150,5 +150,13 @@ public class WordCrowTests : SceneTest
         Click("SaveActive");
         Wait();
         Assert.StartsWith("AT_0_7_", File.ReadAllLines(data + "/Listboxes/box.txt")[3]);
+
+        crow = Program.Start(data);
+        Click("Listboxes");
+        Click("box");
+        Click("Load");
+        Wait();
+        Assert.Equal(7, crow.activeListbox.FindWord("AT").correct);
+        Assert.Equal(10, crow.activeListbox.words.Count);
     }
 }
