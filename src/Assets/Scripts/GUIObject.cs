@@ -17,4 +17,16 @@ public class GUIObject : MonoBehaviour
     {
         gameObject.SetActive(b);
     }
+
+    /// <summary>
+    /// Sends the clicks of its buttons to the app's ButtonClicked, by the buttons' names.
+    /// </summary>
+    public void SendClicksTo(App app)
+    {
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            string name = buttons[i].name;
+            buttons[i].onClick.AddListener(() => { app.ButtonClicked(name); });
+        }
+    }
 }

@@ -9,7 +9,7 @@ public class DBManager : App
     private const int SHOWN_WORDS = 100;
 
     private GUIObject dbList, dbBarPrefab, wordList, buttonParent;
-    private GameObject resumeButton;
+    private GameObject resumeButton; // buttons[3] of DBButtons, shown while a quiz is viewed
     private List<GUIObject> dbBars;
     private float dbBarHeight;
 
@@ -169,13 +169,8 @@ public class DBManager : App
                     break;
                 case "DBButtons":
                     buttonParent = obj;
-                    for (int j = 0; j < buttonParent.buttons.Length; j++)
-                    {
-                        string name = buttonParent.buttons[j].name;
-                        buttonParent.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
-                        if (name == "Resume")
-                            resumeButton = buttonParent.buttons[j].gameObject;
-                    }
+                    buttonParent.SendClicksTo(this);
+                    resumeButton = buttonParent.buttons[3].gameObject;
                     break;
             }
         }

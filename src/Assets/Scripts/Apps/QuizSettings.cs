@@ -59,11 +59,7 @@ public class QuizSettings : App
                 quizOptions = obj;
                 numQuestionsInput = quizOptions.rects[1].GetComponent<TMP_InputField>();
                 warningText = quizOptions.texts[0];
-                for (int j = 0; j < quizOptions.buttons.Length; j++)
-                {
-                    string name = quizOptions.buttons[j].name;
-                    quizOptions.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
-                }
+                quizOptions.SendClicksTo(this);
             }
         }
     }

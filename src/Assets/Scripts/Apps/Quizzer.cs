@@ -145,11 +145,7 @@ public class Quizzer : App
             {
                 questionBox = obj;
                 answerInput = questionBox.rects[1].GetComponent<TMP_InputField>();
-                for (int j = 0; j < questionBox.buttons.Length; j++)
-                {
-                    string name = questionBox.buttons[j].name;
-                    questionBox.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
-                }
+                questionBox.SendClicksTo(this);
             }
         }
     }

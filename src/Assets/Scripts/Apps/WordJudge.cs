@@ -45,11 +45,7 @@ public class WordJudge : App
             {
                 judge = obj;
                 wordsInput = judge.rects[1].GetComponent<TMP_InputField>();
-                for (int j = 0; j < judge.buttons.Length; j++)
-                {
-                    string name = judge.buttons[j].name;
-                    judge.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
-                }
+                judge.SendClicksTo(this);
             }
         }
     }

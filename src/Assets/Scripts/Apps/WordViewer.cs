@@ -5,7 +5,7 @@ public class WordViewer : App
 {
     private GUIObject wordView;
     private TMP_InputField definitionInput;
-    private GameObject keepButton;
+    private GameObject keepButton; // buttons[0] of WordView
     private Word word;
 
     /// <summary>
@@ -47,13 +47,8 @@ public class WordViewer : App
             {
                 wordView = obj;
                 definitionInput = wordView.rects[1].GetComponent<TMP_InputField>();
-                for (int j = 0; j < wordView.buttons.Length; j++)
-                {
-                    string name = wordView.buttons[j].name;
-                    wordView.buttons[j].onClick.AddListener(() => { ButtonClicked(name); });
-                    if (name == "Keep")
-                        keepButton = wordView.buttons[j].gameObject;
-                }
+                wordView.SendClicksTo(this);
+                keepButton = wordView.buttons[0].gameObject;
             }
         }
     }
