@@ -108,7 +108,7 @@ namespace UnityEngine
                 copy.Add(made);
                 map[c] = made;
             }
-            foreach (Transform child in transform.children.ToArray())
+            foreach (Transform child in transform.children)
                 child.gameObject.Clone(map).transform.SetParent(copy.transform);
             return copy;
         }

@@ -10,7 +10,6 @@ public class Quizzer : App
     private TMP_InputField answerInput;
 
     private Quiz quiz;
-    private QuizSettingsProfile profile;
     private int questionIndex;
     private List<Word> found; // Answers found for the current question
     private int totalFound;
@@ -19,7 +18,6 @@ public class Quizzer : App
     public void RunQuiz(Quiz q, QuizSettingsProfile prof)
     {
         quiz = q;
-        profile = prof;
         questionIndex = 0;
         totalFound = 0;
         totalWords = 0;
