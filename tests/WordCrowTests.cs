@@ -11,10 +11,12 @@ public class WordCrowTests : SceneTest
     [Fact]
     public void StartUpMakesFoldersBacksUpFindsDatabasesAndShowsTheDBManager()
     {
+        WriteListbox("a", "DOG", "DGO_1");
         Start();
 
         Assert.True(Directory.Exists(data + "/Settings") && Directory.Exists(data + "/Listboxes"));
         Assert.True(File.Exists(data + "-cache/Databases/English/words.txt"));
+        Assert.True(File.Exists(data + "-cache/Listboxes/a.txt"));
         Assert.True(crow.dbManager.gameObject.activeSelf);
         Assert.False(crow.listboxManager.gameObject.activeSelf);
         Assert.Equal("English", Shown("Database"));
@@ -24,14 +26,20 @@ public class WordCrowTests : SceneTest
     [Fact]
     public void SavedFilesAreDeletedRestoredFromTheBackupAndTheBackupDeleted()
     {
+        WriteListbox("a", "DOG", "DGO_1");
         Start();
 
         crow.DeleteFiles();
-        Assert.False(Directory.Exists(data + "/Databases"));
+        Assert.Empty(Directory.GetFileSystemEntries(data));
         crow.RestoreFiles();
         Assert.Equal(WORDS, File.ReadAllText(data + "/Databases/English/words.txt"));
+        Click("Listboxes");
+        Click("a");
+        Click("Load");
+        Wait();
+        Assert.Equal("Listbox a : 1 words", Shown("Title"));
         crow.DeleteBackup();
-        Assert.Empty(Directory.GetDirectories(data + "-cache"));
+        Assert.Empty(Directory.GetFileSystemEntries(data + "-cache"));
     }
 
     [Fact]

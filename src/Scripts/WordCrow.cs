@@ -169,6 +169,11 @@ public class WordCrow : MonoBehaviour
 				}
 				System.IO.Directory.Delete(directories[d]);
 			}
+			string[] topFiles = System.IO.Directory.GetFiles(topLevel[i]);
+			for(int f = 0; f < topFiles.Length; f++)
+			{
+				System.IO.File.Delete(topFiles[f]);
+			}
 			System.IO.Directory.Delete(topLevel[i]);
 		}
 	}
@@ -204,6 +209,12 @@ public class WordCrow : MonoBehaviour
 			if (!System.IO.Directory.Exists(topDirPath))
 			{
 				System.IO.Directory.CreateDirectory(topDirPath);
+			}
+
+			string[] topFiles = System.IO.Directory.GetFiles(topLevel[i]);
+			for(int f = 0; f < topFiles.Length; f++)
+			{
+				System.IO.File.WriteAllLines(topFiles[f].Replace(fromPath, toPath), System.IO.File.ReadAllLines(topFiles[f]));
 			}
 
 			string[] directories = System.IO.Directory.GetDirectories(topLevel[i]);
