@@ -58,6 +58,9 @@ public class SearchTests : SceneTest
     [InlineData(C.Subanagram, O.Equal, 0, 0, "TAC", false, "ACT AT CAT TA TAC")]
     [InlineData(C.Pattern, O.Equal, 0, 0, "?AT", false, "CAT")]
     [InlineData(C.Pattern, O.Equal, 0, 0, "D*", false, "DOG DOGS")]
+    [InlineData(C.Pattern, O.Equal, 0, 0, "C*T", false, "CAT")]
+    [InlineData(C.Pattern, O.Equal, 0, 0, "*S", false, "CATS DOGS")]
+    [InlineData(C.Pattern, O.Equal, 0, 0, "C?T", true, "ACT AT CATS DOG DOGS GOD SCAT TA TAC")]
     [InlineData(C.Contains, O.Equal, 0, 0, "GS", false, "DOGS")]
     [InlineData(C.Length, O.Equal, 2, 0, "", false, "AT TA")]
     [InlineData(C.Length, O.Equal, 3, 0, "", true, "AT CATS DOGS SCAT TA")]
@@ -96,6 +99,10 @@ public class SearchTests : SceneTest
     {
         SearchFilter[] both = new SearchFilter[] { F(C.Anagram, O.Equal, 0, 0, "ACT", false), F(C.FrontHook, O.Equal, 0, 0, "S", false) };
         Assert.Equal("CAT", Find(both));
+        SearchFilter length3 = F(C.Length, O.Equal, 3, 0, "", false);
+        Assert.Equal("ACT DOG GOD TAC", Find(new SearchFilter[] { length3, F(C.Pattern, O.Equal, 0, 0, "C?T", true) }));
+        Assert.Equal("CAT", Find(new SearchFilter[] { length3, F(C.Pattern, O.Equal, 0, 0, "C?T", false) }));
+        Assert.Equal("ACT", Find(new SearchFilter[] { F(C.Anagram, O.Equal, 0, 0, "ACT", false), F(C.Pattern, O.Equal, 0, 0, "?CT", false) }));
         Assert.Equal("ACT AT CAT TA TAC", Find(new SearchFilter[] { F(C.Anagram, O.Equal, 0, 0, "ACT", false) },
             new SearchFilter[] { F(C.Length, O.Equal, 2, 0, "", false) }));
     }

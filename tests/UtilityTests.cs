@@ -26,6 +26,13 @@ public class UtilityTests
         Assert.Equal(-1, filter.maxLength);
         Assert.True(Utility.PatternMatch(filter, "CATS"));
         Assert.False(Utility.PatternMatch(filter, "SCAT"));
+        foreach (string[] row in new string[][] { new[] { "?A", "AA", "AT" }, new[] { "C*T", "CHAT", "CATS" }, new[] { "*ING", "SKIING", "KINGS" }, new[] { "C???A", "CHINA", "CAT" } })
+        {
+            filter.input = row[0];
+            Utility.PreparePatternMatch(filter);
+            Assert.True(Utility.PatternMatch(filter, row[1]), row[0]);
+            Assert.False(Utility.PatternMatch(filter, row[2]), row[0]);
+        }
 
         Word quiz = new Word("quiz", 0, null);
         Assert.Equal(22, Utility.EnglishScrabbleWordValue(quiz));

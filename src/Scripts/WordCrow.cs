@@ -762,11 +762,6 @@ public class WordCrow : MonoBehaviour
 							}
 							break;
 					}
-	
-					if(group.validLengths.Count <= 1)
-					{
-						break;
-					}
 				}
 			}
 		}

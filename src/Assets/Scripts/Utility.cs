@@ -238,8 +238,9 @@ public class Utility: MonoBehaviour {
 			}
 			else {
 				// regular character match    
-				idx = word.IndexOf(match);   // find the first match
+				idx = (i == cnt - 1 && asterik < 0) ? word.LastIndexOf(match) : word.IndexOf(match, System.Math.Min(skip, word.Length));   // find the first match after the skipped letters, the last letters at the end
 				if (idx >= 0) {
+					if (i == cnt - 1 && idx + match.Length != word.Length) return false;
 					if (asterik < 0) {
 						if (idx < skip) return false;
 					}
