@@ -58,13 +58,14 @@ public class QuizTests : SceneTest
         Assert.Equal("DOG was found already", Shown("Feedback"));
         Type("Answer", "god");
         Click("Submit");
-        Assert.Equal("Question 2 of 2", Shown("Progress"));
+        Assert.Equal("Result", Shown("Progress"));
+        Assert.Equal("2 / 2 words found", Shown("Alphagram"));
     }
 
     [Fact]
     public void ListboxQuickQuizzesThatListboxAfterViewingAnother()
     {
-        WriteListbox("small", "DOG", "DGO_1");
+        WriteListbox("small", "DOG", "DGO_2", "GOD", "DGO_2");
         Start();
         LoadEnglish();
         SaveShownAs("all");

@@ -128,17 +128,18 @@ public class WordCrowTests : SceneTest
         Listbox box = new Listbox();
         box.name = "box";
         box.Add(db.FindWord("DOG"));
+        box.Add(db.FindWord("CAT"));
 
         crow.ViewListbox(box);
-        Assert.Equal("Listbox box : 2 words", Shown("Title"));
-        Assert.Equal("DOG GOD", Shown("Words"));
+        Assert.Equal("Listbox box : 5 words", Shown("Title"));
+        Assert.Equal("DOG GOD CAT ACT TAC", Shown("Words"));
 
         crow.QuickQuiz();
         Wait();
         Click("Next");
         Click("View");
         Assert.False(crow.quizzer.gameObject.activeSelf);
-        Assert.Equal("Quiz : 4 words", Shown("Title"));
+        Assert.Equal("Quiz : 5 words", Shown("Title"));
         Click("Resume");
         Assert.False(crow.dbManager.gameObject.activeSelf);
         Assert.Equal("Question 2 of 2", Shown("Progress"));

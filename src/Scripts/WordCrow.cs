@@ -524,6 +524,7 @@ public class WordCrow : MonoBehaviour
 				string wordString = word.word;
 				quizzingWordList.RemoveAt(index);
 				string alpha = word.alphagram;
+				quizzingWordList.RemoveAll(w => w.alphagram == alpha);
 				Alphagram question = word.linkedAlphagram;
 				activeQuiz.AddQuestion(question);
 				count++;
