@@ -65,8 +65,18 @@ public class ListboxTests : SceneTest
         lines[1] = "10_20_40_50_60_70_80_90_100_110";
         File.WriteAllLines(path, lines);
         File.SetLastWriteTime(path, DateTime.Now.AddHours(-5));
+        WriteListbox("gone_1", "CAT", "ACT_1");
         Start();
         OpenManager();
+        Click("gone");
+        Click("Load");
+        Wait();
+        Assert.True(crow.listboxManager.gameObject.activeSelf);
+        Assert.StartsWith("The filepath of this listbox does not seem to exist", Shown("Warning"));
+        Assert.Equal("old", Shown("Listbox"));
+        Assert.Null(Shown("Listbox", 2));
+        Assert.Null(crow.activeListbox);
+        Assert.False(File.Exists(data + "/Listboxes/gone.txt"));
         Click("old");
         Click("Load");
         Wait();

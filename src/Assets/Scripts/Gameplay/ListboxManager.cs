@@ -667,7 +667,7 @@ public class ListboxManager : App {
         if ( !listbox.loaded) {
             yield return LoadListboxCRT( listbox);
         }
-        if ( listbox != null ) {
+        if ( listbox.loaded ) {
             wordCrow.SetActiveListbox( listbox);
             wordCrow.QuickQuiz();
         }
@@ -678,7 +678,7 @@ public class ListboxManager : App {
         if ( !listbox.loaded) {
             yield return LoadListboxCRT( listbox);
         }
-        if ( listbox != null ) {
+        if ( listbox.loaded ) {
             wordCrow.SetActiveListbox( listbox);
             wordCrow.OpenApp( 2, false, true);
         }
@@ -832,7 +832,7 @@ public class ListboxManager : App {
         if ( !list.loaded) {
             yield return LoadListboxCRT( list);
         }
-        if ( list != null ) {
+        if ( list.loaded ) {
             wordCrow.ViewListbox( list);
             ShutdownCall();
         }
@@ -907,7 +907,7 @@ public class ListboxManager : App {
         if ( !box.loaded) {
             yield return LoadListboxCRT( box);
         }
-        if ( box != null ) {
+        if ( box.loaded ) {
             int step = 1000;
             int count = words.Count;
 
