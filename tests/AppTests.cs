@@ -27,12 +27,15 @@ public class AppTests : SceneTest
 
         Click("Menu");
         Click("Word Judge");
-        Type("Words", "dog, god");
+        Type("Words", "dog god");
         Click("Judge");
         Assert.Equal("DOG GOD : valid", Shown("Verdict"));
         Type("Words", "dog.cat");
         Click("Judge");
         Assert.Equal("DOG CAT : not valid", Shown("Verdict"));
+        Type("Words", "");
+        Click("Judge");
+        Assert.Equal(" : not valid", Shown("Verdict"));
     }
 
     [Fact]

@@ -103,6 +103,12 @@ public class WordCrowTests : SceneTest
         Assert.Same(db, crow.activeDatabase);
         Assert.True(db.active);
         Assert.Null(crow.activeListbox);
+
+        crow.SetActiveDB(-1);
+        crow.SetActiveListbox(box);
+        crow.SetActiveListbox(null);
+        Assert.Null(crow.activeDatabase);
+        Assert.False(db.active);
     }
 
     [Fact]
@@ -143,6 +149,9 @@ public class WordCrowTests : SceneTest
         Click("Resume");
         Assert.False(crow.dbManager.gameObject.activeSelf);
         Assert.Equal("Question 2 of 2", Shown("Progress"));
+
+        crow.ViewListbox(null);
+        Assert.Equal("Database English : 10 words", Shown("Title"));
     }
 
     [Fact]

@@ -90,7 +90,8 @@ public class DBManager : App
 
     public void ViewBox(Listbox box)
     {
-        ShowWords(box.words, "Listbox " + box.name, box, false);
+        if (box != null)
+            ShowWords(box.words, "Listbox " + box.name, box, false);
     }
 
     public void ViewQuiz(Quiz quiz)

@@ -15,12 +15,12 @@ public class WordJudge : App
     }
 
     /// <summary>
-    /// Judges the words typed, split at anything that is not a letter, together.
+    /// Judges the words typed, split at anything that is not a letter, together; none typed is not valid.
     /// </summary>
     public void Judge()
     {
-        string[] words = Utility.StripSeparator(wordsInput.text.ToUpper(), LETTERS, ',').Split(',');
-        judge.texts[0].SetText(string.Join(" ", words).Trim() + (wordCrow.CheckWord(words) ? " : valid" : " : not valid"));
+        string[] words = Utility.StripSeparator(wordsInput.text.ToUpper().Replace(' ', ','), LETTERS, ',').Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+        judge.texts[0].SetText(string.Join(" ", words) + (words.Length > 0 && wordCrow.CheckWord(words) ? " : valid" : " : not valid"));
     }
 
     public override void ButtonClicked(string str)

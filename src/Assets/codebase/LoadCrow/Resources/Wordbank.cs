@@ -141,10 +141,12 @@ public class Wordbank : MonoBehaviour
     }
 
     /// <summary>
-    /// The database to return to when the listbox is released, null if none.
+    /// The database to return to when the listbox is released, null if none; handed back once.
     /// </summary>
     public WordDB GetActiveDB()
     {
-        return usedDB;
+        WordDB db = usedDB;
+        usedDB = null;
+        return db;
     }
 }
