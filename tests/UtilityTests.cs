@@ -26,12 +26,13 @@ public class UtilityTests
         Assert.Equal(-1, filter.maxLength);
         Assert.True(Utility.PatternMatch(filter, "CATS"));
         Assert.False(Utility.PatternMatch(filter, "SCAT"));
-        foreach (string[] row in new string[][] { new[] { "?A", "AA", "AT" }, new[] { "C*T", "CHAT", "CATS" }, new[] { "*ING", "SKIING", "KINGS" }, new[] { "C???A", "CHINA", "CAT" } })
+        foreach (string[] row in new string[][] { new[] { "?A", "AA", "AT" }, new[] { "C*T", "CHAT", "CATS" }, new[] { "*ING", "SKIING", "KINGS" }, new[] { "C???A", "CHINA", "CAT" },
+            new[] { "*E?", "BEES", "BED", "TREE", "BEST" }, new[] { "*A?T", "APART", "APAT" }, new[] { "*AT?", "CATATS", "CATAT" }, new[] { "*A?T*", "ABBAST", "ABBAT" }, new[] { "*A*T", "APART", "TAP" } })
         {
             filter.input = row[0];
             Utility.PreparePatternMatch(filter);
-            Assert.True(Utility.PatternMatch(filter, row[1]), row[0]);
-            Assert.False(Utility.PatternMatch(filter, row[2]), row[0]);
+            for (int j = 1; j < row.Length - 1; j++) Assert.True(Utility.PatternMatch(filter, row[j]), row[0] + " " + row[j]);
+            Assert.False(Utility.PatternMatch(filter, row[row.Length - 1]), row[0]);
         }
 
         Word quiz = new Word("quiz", 0, null);

@@ -215,12 +215,12 @@ public class Utility: MonoBehaviour {
 	}
 
 	// returns whether the input word matches the pattern
-	public static bool PatternMatch(SearchFilter filter, string word) {
+	public static bool PatternMatch(SearchFilter filter, string word, int start = 0) {
 		int i;
 		string match = "";
 		int idx, len, skip = 0, asterik = 0;
 		int cnt = filter.patternMatch.Count;
-		for (i=0;i<cnt;i++) {
+		for (i=start;i<cnt;i++) {
 			match = filter.patternMatch[i];
 			// check the beginning to see if asterik or question mark which require special consideration
 			if (match[0] == '*') {
@@ -238,6 +238,12 @@ public class Utility: MonoBehaviour {
 			}
 			else {
 				// regular character match    
+				if (asterik < 0 && i < cnt - 1) {  // after an asterik, try the rest of the pattern after each place of the characters
+					for (idx = word.IndexOf(match, System.Math.Min(skip, word.Length)); idx >= 0; idx = word.IndexOf(match, idx + 1)) {
+						if (PatternMatch(filter, word.Substring(idx + match.Length), i + 1)) return true;
+					}
+					return false;
+				}
 				idx = (i == cnt - 1 && asterik < 0) ? word.LastIndexOf(match) : word.IndexOf(match, System.Math.Min(skip, word.Length));   // find the first match after the skipped letters, the last letters at the end
 				if (idx >= 0) {
 					if (i == cnt - 1 && idx + match.Length != word.Length) return false;
