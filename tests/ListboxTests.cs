@@ -53,6 +53,11 @@ public class ListboxTests : SceneTest
         Click("Load");
         Wait();
         Assert.Equal("Listbox mybox : 10 words", Shown("Title"));
+        Listbox box = crow.activeListbox;
+        Assert.Equal(10, box.wordStrings.Count);
+        Assert.Equal(box.alphas.Count, box.alphaStrings.Count);
+        Assert.Equal(9, box.words[9].wordIndex);
+        Assert.Equal(box.alphas.Count - 1, box.alphas[box.alphas.Count - 1].listIndex);
     }
 
     [Fact]
@@ -135,8 +140,16 @@ public class ListboxTests : SceneTest
     public void SettingsAreShownRevertedWhenEmptyOrNegativeAndSaved()
     {
         WriteListbox("a", "DOG", "DGO_1");
+        WriteListbox("gone", "CAT", "ACT_1");
         Start();
         OpenManager();
+        Click("gone");
+        File.Delete(data + "/Listboxes/gone.txt");
+        Click("Settings");
+        Wait();
+        Assert.Equal("Listbox Manager", Shown("Title"));
+        Assert.StartsWith("The filepath of this listbox does not seem to exist", Shown("Warning"));
+        Assert.Null(Shown("Listbox", 2));
         Click("a");
         Click("Settings");
         Wait();
@@ -144,11 +157,18 @@ public class ListboxTests : SceneTest
 
         Type("correct_correct", "5");
         Type("score_hour", "");
+        Type("wrong_wrong", "-");
+        Type("score_score", "99999999999");
         Type("RankInput", "-3");
+        TMPro.TMP_InputField rank2 = Array.FindAll(Scene.root.GetComponentsInChildren<TMPro.TMP_InputField>(), f => f.name == "RankInput")[1];
+        rank2.text = "-";
         Click("SettingsSave");
         Assert.StartsWith("Please make sure all inputs", Shown("SettingsWarning"));
         Assert.Equal("1", FieldText("score_hour"));
+        Assert.Equal("1", FieldText("wrong_wrong"));
+        Assert.Equal("1", FieldText("score_score"));
         Assert.Equal("72", FieldText("RankInput"));
+        Assert.Equal("96", rank2.text);
 
         Click("Noyes");
         GUIObject noyes = Array.Find(crow.listboxManager.GetComponentsInChildren<GUIObject>(), g => g.name == "Noyes");

@@ -283,6 +283,12 @@ public class ListboxManager : App {
             yield return LoadListboxCRT( activeListbox);
         }
 
+        // A listbox whose savefile is gone was removed by the load, so go back to the listbox view
+        if ( activeListbox == null ) {
+            ShowListboxView( true);
+            yield break;
+        }
+
         // Sync the values with the ones saved in the listbox
         correct_correct.text = activeListbox.correctAnswers.ToString();
         correct_rank.text = activeListbox.correctRank.ToString();
@@ -524,8 +530,7 @@ public class ListboxManager : App {
                 rankBarInputs[ i ].text = activeListbox.ranks[ i ].ToString();
             }
             else {
-                rankList[ i ] = int.Parse( rankBarInputs[ i ].text );
-                if ( rankList[ i ] < 0 ) {
+                if ( !int.TryParse( rankBarInputs[ i ].text, out rankList[ i ] ) || rankList[ i ] < 0 ) {
                     problemo = true;
                     rankBarInputs[ i ].text = activeListbox.ranks[ i ].ToString();
                 }
@@ -538,8 +543,7 @@ public class ListboxManager : App {
                 SyncSettings( settingsInputs[ i ], -1 );
             }
             else {
-                saveList[ i ] = int.Parse( settingsInputs[ i ].text );
-                if ( saveList[ i ] < 0 ) {
+                if ( !int.TryParse( settingsInputs[ i ].text, out saveList[ i ] ) || saveList[ i ] < 0 ) {
                     problemo = true;
                     SyncSettings( settingsInputs[ i ], -1 );
                 }

@@ -307,7 +307,11 @@ public class Listbox
     {
         words.Clear();
         alphas.Clear();
+        wordStrings.Clear();
+        alphaStrings.Clear();
         alphaList = new WordAlphaListCondensed();
         loaded = false;
+        runningWordCount = 0;
+        runningAlphaCount = 0;
     }
 }
