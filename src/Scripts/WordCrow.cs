@@ -512,7 +512,7 @@ public class WordCrow : MonoBehaviour
 		int numQ = activeQuizProfile.numQuestions;
 		UpdateProgressDialog("0 / " + numQ, 0, quizString);
 		int count = 0;
-		int steps = CROWS_NEST;
+		int steps = 10;
 
 		yield return UpdateActiveWordListCRT(refresh);
 		while(count < numQ)
@@ -521,7 +521,6 @@ public class WordCrow : MonoBehaviour
 			{
 				int index = Random.Range(0, quizzingWordList.Count);
 				Word word = quizzingWordList[index];
-				string wordString = word.word;
 				quizzingWordList.RemoveAt(index);
 				string alpha = word.alphagram;
 				quizzingWordList.RemoveAll(w => w.alphagram == alpha);
