@@ -121,10 +121,10 @@ public class CrowsNest : App
         switch (str)
         {
             case DBMANAGER:
-                appIndex = 0;
+                appIndex = WordCrow.DB_MANAGER;
                 break;
             case LISTBOX_MANAGER:
-                appIndex = 5;
+                appIndex = WordCrow.LISTBOX_MANAGER;
                 closeAllApps = false;
                 move = true;
                 break;
@@ -134,12 +134,12 @@ public class CrowsNest : App
                     appIndex = -1;
                     break;
                 }
-                appIndex = 2;
+                appIndex = WordCrow.QUIZ_SETTINGS;
                 closeAllApps = false;
                 move = true;
                 break;
             case SCORESHEET:
-                appIndex = 6;
+                appIndex = WordCrow.SCORESHEET;
                 break;
             case WORD_JUDGE:
                 if (!dbLoaded)
@@ -147,7 +147,7 @@ public class CrowsNest : App
                     appIndex = -1;
                     break;
                 }
-                appIndex = 7;
+                appIndex = WordCrow.WORD_JUDGE;
                 closeAllApps = false;
                 move = true;
                 break;

@@ -684,7 +684,7 @@ public class ListboxManager : App {
         }
         if ( listbox.loaded ) {
             wordCrow.SetActiveListbox( listbox);
-            wordCrow.OpenApp( 2, false, true);
+            wordCrow.OpenApp( WordCrow.QUIZ_SETTINGS, false, true);
         }
         yield return null;
     }
