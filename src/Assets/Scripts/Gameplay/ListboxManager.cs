@@ -115,7 +115,7 @@ public class ListboxManager : App {
         selectionButtons.SetActive( false);
         saveButtons.SetActive( false);
 
-        NUM_RANKS = 10;
+        NUM_RANKS = Listbox.NUM_RANKS;
         NUM_SETTINGS = settingsInputs.Count;
         rankBars = new GUIObject[ NUM_RANKS ];
         rankBarInputs = new TMP_InputField[ NUM_RANKS ];
