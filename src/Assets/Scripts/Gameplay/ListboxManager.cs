@@ -920,7 +920,7 @@ public class ListboxManager : App {
             for ( int i = 0; i < count; i++ ) {
                 box.AddWithCheck( words[ i ], true );
                 if ( i % step == 0 ) {
-                    UpdateProgressDialog( i + " / " + count, 1f * i / (float) count, addString );
+                    UpdateProgressDialog( i + " / " + count, 1f * i / count, addString );
                     yield return null;
                 }
             }
